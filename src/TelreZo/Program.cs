@@ -113,7 +113,7 @@ namespace TelreZo
             C1ZipFile Zip = new C1ZipFile();
             Version version = new Version(Application.ProductVersion);
 
-            string sZipFilename = sDestPath + String.Format("{0:yyyyMMddHHmm}_", TelreZo.Now)
+            string sZipFilename = sDestPath + String.Format("{0:yyyyMMddHHmm}_", DateTime.Now)
                                   + String.Format("{0:00}_", version.Major)
                                   + String.Format("{0:00}_", version.Minor)
                                   + String.Format("{0:0000}_", version.Build)

@@ -6,8 +6,7 @@ using System.Data.Odbc;
 using System.Data;
 using System.Data.SqlClient;
 using C1.Win.C1Ribbon;
-using TelreZo.Misc;
-using TelreZo.Misc.Misc;
+using Misc.Misc;
 
 namespace TelreZo
 {
