@@ -47,6 +47,8 @@ namespace TelreZo.Tests
             Copy(sConfig, "TableDefs.txt", sDir, @"C:\SID\valnotec3\TableDefs.txt");
             Copy(sConfig, "Suburbs.csv", sDir, @"C:\SID\valnotec3\Suburbs.csv");
             Environment.CurrentDirectory = sDir;
+            foreach (string sCfg in new[] { Valnotec3Cfg, @"C:\SID\valnotec3\VALNOTEC3.cfg" })
+                File.WriteAllText(sCfg, File.ReadAllText(sCfg).Replace("PELICAN11", Db.Catalog));
             return sDir;
         }
 
@@ -77,7 +79,9 @@ namespace TelreZo.Tests
     // VALNOTEC on the SQL Server stand-in, as config/VALNOTEC3.cfg names it.
     public static class Db
     {
-        public const string Connection = "Data Source=127.0.0.1,1433;Initial Catalog=PELICAN11;User ID=sa;Password=sa";
+        // TELREZO_CATALOG lets several test runs use their own catalogs (its last two digits are the branch).
+        public static readonly string Catalog = Environment.GetEnvironmentVariable("TELREZO_CATALOG") ?? "PELICAN11";
+        public static readonly string Connection = "Data Source=127.0.0.1,1433;Initial Catalog=" + Catalog + ";User ID=sa;Password=sa";
 
         public static int Exec(string sSql, params object[] values)
         {
