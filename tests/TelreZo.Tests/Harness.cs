@@ -237,8 +237,10 @@ namespace TelreZo.Tests
                 if (!f.Modal || !f.Visible || _done.Contains(f)) continue;
                 _done.Add(f);
                 if (IsMessageBox(f)) Seen.Add(Run.Field<string>(f, "msgbox_text"));
-                if (_answers.Count > 0) _answers.Dequeue()(f);
-                else if (IsMessageBox(f)) Press("OK")(f);
+                Action<Form> answer = _answers.Count > 0 ? _answers.Dequeue() : IsMessageBox(f) ? Press("OK") : null;
+                // Answered from the message loop, not inside Tick, so that the answer may open
+                // further prompts that this timer answers in turn.
+                if (answer != null) f.BeginInvoke(answer, f);
                 return;
             }
         }
