@@ -504,6 +504,11 @@ namespace TelreZo
                         Application.DoEvents();
                         ProcessCompletionCleanUpAndReset();
                     }
+                    else
+                    {
+                        _ribbonMain.Tabs["ribbonTabEdit"].Visible = true;
+                        _ribbonMain.Tabs["ribbonTabEdit"].Selected = true;
+                    }
                     _bIsWorking = false;
                     break;
                 case "DEVELOPERONLYSHORTTERMTESTING":
