@@ -34,6 +34,7 @@ namespace LordaRen
 			tblMailAddr newtask = new tblMailAddr ();
 
 			newtask.fldtxtCustomerName = "New job";
+			SetDefaults(newtask);
 
 			dc.tblMailAddrs.InsertOnSubmit(newtask);
 
