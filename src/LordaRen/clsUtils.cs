@@ -227,6 +227,7 @@ namespace LordaRen
                                         }
                                     }
                                 }
+                                valnotecI.Close();
                             }
 
                             bool found3 = false;
@@ -276,6 +277,7 @@ namespace LordaRen
                                         }
                                     }
                                 }
+                                valnotecI2.Close();
                             }
 
                             foreach (Microsoft.SqlServer.Management.Smo.Column Column in Table.Columns)
@@ -315,6 +317,7 @@ namespace LordaRen
                                                     {
                                                         MessageBox.Show(err.Message);
                                                     }
+                                                    valnotecI.Close();
                                                 }
                                             }
                                             break;
@@ -332,6 +335,7 @@ namespace LordaRen
                                                     {
                                                         MessageBox.Show(err.Message);
                                                     }
+                                                    valnotecI.Close();
                                                 }
                                             }
                                             break;
@@ -352,6 +356,7 @@ namespace LordaRen
                                                     {
                                                         MessageBox.Show(err.Message);
                                                     }
+                                                    valnotecI.Close();
                                                 }
                                             }
                                             break;
@@ -369,6 +374,7 @@ namespace LordaRen
                                                     {
                                                         MessageBox.Show(err.Message);
                                                     }
+                                                    valnotecI.Close();
                                                 }
                                             }
                                             break;

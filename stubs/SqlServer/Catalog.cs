@@ -117,7 +117,7 @@ static class Catalog
             while (r.Read())
             {
                 string note = r.IsDBNull(4) ? null : r.GetString(4);
-                int sp = note?.IndexOf(' ') ?? -1;
+                int sp = note?.LastIndexOf(' ') ?? -1;
                 m[r.GetInt16(0)] = new ColMeta(sp > 0 ? note[..sp] : r.GetString(1), sp > 0 ? note[(sp + 1)..] : null, r.GetBoolean(2), r.GetBoolean(3), r.GetString(5));
             }
         return Meta[key] = m;

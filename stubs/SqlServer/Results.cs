@@ -96,7 +96,7 @@ static class Results
         if (c.K == K.Dec)
         {
             (c.Prec, c.Scale) = a1 > 0 ? (a1, a2) : (38, rows.Count == 0 ? 0 : rows.Max(r => r[i] is decimal d ? d.Scale : 0));
-            c.Len = c.Prec <= 9 ? 5 : c.Prec <= 19 ? 9 : c.Prec <= 28 ? 13 : 17;
+            c.Len = 17; // SqlBulkCopy sends back values of this length with a 16-byte mantissa
         }
         if (c.K == K.DT2) c.Scale = a1 is >= 0 and <= 7 ? a1 : 7;
         if (c.K == K.Time) c.Scale = 7;

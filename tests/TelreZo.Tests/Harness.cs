@@ -80,8 +80,8 @@ namespace TelreZo.Tests
     public static class Db
     {
         // TELREZO_CATALOG lets several test runs use their own catalogs (its last two digits are the branch).
-        public static readonly string Catalog = Environment.GetEnvironmentVariable("TELREZO_CATALOG") ?? "PELICAN11";
-        public static readonly string Connection = "Data Source=127.0.0.1,1433;Initial Catalog=" + Catalog + ";User ID=sa;Password=sa";
+        public static string Catalog = Environment.GetEnvironmentVariable("TELREZO_CATALOG") ?? "PELICAN11";
+        public static string Connection { get { return "Data Source=127.0.0.1,1433;Initial Catalog=" + Catalog + ";User ID=sa;Password=sa"; } }
 
         public static int Exec(string sSql, params object[] values)
         {

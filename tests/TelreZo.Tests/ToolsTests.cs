@@ -17,8 +17,11 @@ namespace TelreZo.Tests
         // Opens File -> Tools and does the given work on the dialog, then closes it.
         static Ui Tools(frmrbnMain f, Action<Form> work, params Action<Form>[] nested)
         {
-            Ui ui = new Ui(new Action<Form>[] { d => { work(d); Ui.Press("Close")(d); } }.Concat(nested).ToArray());
+            Form dlg = null;
+            Ui ui = new Ui(new Action<Form>[] { d => { dlg = d; work(d); Ui.Press("Close")(d); } }.Concat(nested).ToArray());
             using (ui) Main.Button(f, "File", "Tools");
+            // The program keeps no reference to its dialog; under Mono a finalized form can fail in GDI+.
+            dlg.Dispose();
             return ui;
         }
 
