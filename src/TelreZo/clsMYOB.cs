@@ -1601,11 +1601,11 @@ namespace TelreZo
 						iVALNOTECRejectCount++;
 					} else {
 
-						if (!(_grdData[iRow, 15].ToString().Trim().Length > 0)) { _grdData[iRow, 15] = "0000"; }
+						if (!(_grdData[iRow, iOffset + 14].ToString().Trim().Length > 0)) { _grdData[iRow, iOffset + 14] = "0000"; }
 						DataTable dt = eb.VALNOTECDataSelect("SELECT fldlngBranchUniqueID FROM tblSuburbs " +
 								" WHERE fldtxtSuburb = '" + _grdData[iRow, iOffset + 12].ToString().Trim() +
 								"' AND " +
-								" fldintPostCode = " + StringConversionExtensions.ToInt(_grdData[iRow, 15].ToString().Trim()));
+								" fldintPostCode = " + StringConversionExtensions.ToInt(_grdData[iRow, iOffset + 14].ToString().Trim()));
 						if (dt.Rows.Count > 0) {
 							iSuburbID = (int)dt.Rows[0][0];
 						} else {
@@ -1985,7 +1985,7 @@ namespace TelreZo
 							if (iIndex > 0) {
 								sAddress = StringExtensions.Left(s1, iIndex);
 								sAddress = sAddress.Replace("'", "");
-								sVALNOTEC3StreetName = StringExtensions.Right(s1, s1.Length - iIndex);
+								sVALNOTEC3StreetName = StringExtensions.Right(s1, s1.Length - iIndex - 1);
 								iIndex = sAddress.IndexOf("/");
 								if (iIndex < 0) { iIndex = sAddress.IndexOf("-"); }
 								if (iIndex > 0) {

@@ -119,7 +119,7 @@ namespace TelreZo.Tests
         public void CsvStuffSortsAfterTheHeaderAndFindsIgnoringCase()
         {
             string sFile = Path.GetTempFileName();
-            File.WriteAllText(sFile, "PostCode,Suburb\r\n6160,FREMANTLE\r\n6000,Perth\r\n6008,SUBIACO\r\n");
+            File.WriteAllText(sFile, "PostCode,Suburb\r\n6160,FREMANTLE\r\n6000,Perth\r\n6008,SUBIACO\r\n6005,WEST PERTH\r\n");
             CSVStuff cSuburbs = new CSVStuff();
             cSuburbs.LoadCSVFile(sFile);
             cSuburbs.Sort(1);
@@ -127,6 +127,8 @@ namespace TelreZo.Tests
             Assert.Equal(3, cSuburbs.Find("Subiaco", 1, 1));
             Assert.Equal(-1, cSuburbs.Find("Suburb", 1, 1));
             Assert.Equal(-1, cSuburbs.Find("MOSMAN", 1, 1));
+            Assert.Equal(4, cSuburbs.Find("West", 1, 1));
+            Assert.Equal(-1, cSuburbs.Find("Wes", 1, 1));
             File.Delete(sFile);
         }
     }

@@ -44,14 +44,17 @@ namespace Misc.Misc
         }
 
         /// <summary>
-        /// Gives the index of the first row from iFirstRow whose field iColumn equals sValue
-        /// (trimmed, ignoring case), or -1 when there is none.
+        /// Gives the index of the first row from iFirstRow whose field iColumn equals sValue or
+        /// begins with it as whole words (trimmed, ignoring case; "WEST" finds "WEST PERTH"), or -1
+        /// when there is none.
         /// </summary>
         public int Find(string sValue, int iColumn, int iFirstRow)
         {
             for (int i = Math.Max(iFirstRow, 0); i < _lRows.Count; i++)
             {
-                if (string.Equals(Field(_lRows[i], iColumn), sValue.Trim(), StringComparison.OrdinalIgnoreCase))
+                string sField = Field(_lRows[i], iColumn);
+                if (string.Equals(sField, sValue.Trim(), StringComparison.OrdinalIgnoreCase) ||
+                    sField.StartsWith(sValue.Trim() + " ", StringComparison.OrdinalIgnoreCase))
                     return i;
             }
             return -1;
