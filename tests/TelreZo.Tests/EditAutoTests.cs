@@ -1,12 +1,9 @@
 using System;
 using System.Data;
-using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using C1.Win.C1FlexGrid;
-using C1.Win.C1Ribbon;
 using Xunit;
 
 namespace TelreZo.Tests
@@ -32,11 +29,6 @@ namespace TelreZo.Tests
             return f;
         }
 
-        static Action<Form> Date(DateTime dt)
-        {
-            return d => { Ui.All(d).OfType<MonthCalendar>().First().SetDate(dt); Ui.Press("OK")(d); };
-        }
-
         static CheckEnum[] Checks(C1FlexGrid grd)
         {
             return Enumerable.Range(1, grd.Rows.Count - 1).Select(i => grd.GetCellCheck(i, 0)).ToArray();
@@ -45,16 +37,14 @@ namespace TelreZo.Tests
         // Clicks the ribbon tab, then tells whether it shows this button enabled.
         static bool CanClick(frmrbnMain f, string sTab, string sButton)
         {
-            C1Ribbon rb = Run.Field<C1Ribbon>(f, "ribbonMain");
-            Rectangle rc = (Rectangle)typeof(RibbonTab).GetField("hit", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(rb.Tabs["ribbonTab" + sTab]);
-            Run.Call(rb, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, rc.X + 2, rc.Y + 2, 0));
+            Main.Tab(f, sTab);
             return Main.CanClick(f, sButton);
         }
 
         [Fact]
         public void SelectAllAndNoneTickColumnZeroAndProcessSendsOnlyTheTickedRows()
         {
-            using (new Ui(Date(new DateTime(2024, 3, 1)), Ui.Press("OK")))
+            using (new Ui(Ui.PickDate(new DateTime(2024, 3, 1)), Ui.Press("OK")))
             {
                 frmrbnMain f = ContactsPart1();
                 C1FlexGrid grd = Main.DataGrid(f);
@@ -76,7 +66,7 @@ namespace TelreZo.Tests
         [Fact]
         public void CancelAsksAndOnlyYesClearsTheGridAndRestoresTheTabs()
         {
-            Ui ui = new Ui(Date(new DateTime(2024, 3, 1)), Ui.Press("OK"), Ui.Press("No"), Ui.Press("Yes"));
+            Ui ui = new Ui(Ui.PickDate(new DateTime(2024, 3, 1)), Ui.Press("OK"), Ui.Press("No"), Ui.Press("Yes"));
             using (ui)
             {
                 frmrbnMain f = ContactsPart1();

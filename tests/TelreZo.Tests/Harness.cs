@@ -188,15 +188,20 @@ namespace TelreZo.Tests
             Run.Call(grd, "OnClick", EventArgs.Empty);
         }
 
+        // Clicks the ribbon tab with this caption.
+        public static void Tab(frmrbnMain f, string sTab)
+        {
+            C1Ribbon rb = Ribbon(f);
+            Rectangle rc = (Rectangle)typeof(RibbonTab).GetField("hit", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(rb.Tabs["ribbonTab" + sTab]);
+            Run.Call(rb, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, rc.X + 2, rc.Y + 2, 0));
+            Application.DoEvents();
+        }
+
         // Clicks the ribbon tab with this caption, then the button with this text on it.
         public static void Button(frmrbnMain f, string sTab, string sButton)
         {
-            C1Ribbon rb = Ribbon(f);
-            RibbonTab tab = rb.Tabs["ribbonTab" + sTab];
-            Rectangle rc = (Rectangle)typeof(RibbonTab).GetField("hit", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tab);
-            Run.Call(rb, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, rc.X + 2, rc.Y + 2, 0));
-            Application.DoEvents();
-            Ui.All(rb).OfType<Button>().First(b => b.Text == sButton).PerformClick();
+            Tab(f, sTab);
+            Ui.All(Ribbon(f)).OfType<Button>().First(b => b.Text == sButton).PerformClick();
         }
 
         // Whether the ribbon shows this button, enabled.
@@ -258,6 +263,12 @@ namespace TelreZo.Tests
                 IEnumerable<Button> buttons = IsMessageBox(f) ? Run.Field<Button[]>(f, "buttons").Where(b => b != null) : All(f).OfType<Button>();
                 buttons.First(b => b.Text.Replace("&", "") == sText).PerformClick();
             };
+        }
+
+        // Picks the date on the date picker, then presses OK.
+        public static Action<Form> PickDate(DateTime dt)
+        {
+            return f => { All(f).OfType<MonthCalendar>().First().SetDate(dt); Press("OK")(f); };
         }
 
         // Types into the text box of an input box, then presses OK.

@@ -27,7 +27,7 @@ namespace TelreZo.Tests
             string sOpened = Opened();
             object[] left = null;
             frmrbnMain f = null;
-            using (new Ui(Date(new DateTime(2024, 3, 1)), Ui.Press("OK"), fm => { left = Ids(Main.DataGrid(f)); Ui.Press("OK")(fm); }))
+            using (new Ui(Ui.PickDate(new DateTime(2024, 3, 1)), Ui.Press("OK"), fm => { left = Ids(Main.DataGrid(f)); Ui.Press("OK")(fm); }))
             {
                 f = Main.Open();
                 Myob.NewCompanyFile();
@@ -78,7 +78,7 @@ namespace TelreZo.Tests
             object[] left = null;
             Color[] colours = null;
             frmrbnMain f = null;
-            using (new Ui(Date(new DateTime(2024, 3, 1)), Ui.Press("OK"), fm =>
+            using (new Ui(Ui.PickDate(new DateTime(2024, 3, 1)), Ui.Press("OK"), fm =>
             {
                 C1FlexGrid g = Main.DataGrid(f);
                 left = Ids(g);
@@ -138,11 +138,6 @@ namespace TelreZo.Tests
         }
 
         // Answers the date picker: picks the date on its calendar, then OK.
-        static Action<Form> Date(DateTime dt)
-        {
-            return f => { Ui.All(f).OfType<MonthCalendar>().First().SetDate(dt); Ui.Press("OK")(f); };
-        }
-
         // A new file that the desktop opener stand-in writes each opened path to.
         static string Opened()
         {
