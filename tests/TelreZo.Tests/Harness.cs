@@ -106,6 +106,18 @@ namespace TelreZo.Tests
             }
         }
 
+        // Runs an INSERT into one table and gives its new rows their branch IDs by the program's rule
+        // (clsLordaRen.VALNOTECUpdateBranchUniqueIDUsingMAXRecord: 110000000 + fldlngUniqueID), so that
+        // they never share one with a row the job under test adds; returns those IDs in insert order.
+        public static int[] Seed(string sSql, params object[] values)
+        {
+            string sTable = sSql.Split(' ')[2];
+            int iMax = Convert.ToInt32(Table("SELECT ISNULL(MAX(fldlngUniqueID), 0) FROM " + sTable).Rows[0][0]);
+            Exec(sSql, values);
+            Exec("UPDATE " + sTable + " SET fldlngBranchUniqueID = 110000000 + fldlngUniqueID WHERE fldlngUniqueID > @p0", iMax);
+            return Table("SELECT fldlngBranchUniqueID FROM " + sTable + " WHERE fldlngUniqueID > @p0 ORDER BY fldlngUniqueID", iMax).Rows.Cast<DataRow>().Select(r => (int)r[0]).ToArray();
+        }
+
         // Empties the tables, so that a test sees only the data it makes.
         public static void Clear(params string[] sTables)
         {

@@ -24,7 +24,7 @@ namespace TelreZo.Tests
         public void TreatmentCodesMarkedAndSelectedAdded()
         {
             Db.Clear("tblTreatment", "tblMYOBTreatment");
-            Db.Exec("INSERT INTO tblTreatment (fldlngBranchUniqueID, fldtxtTreatmentCode, fldtxtDescription) VALUES (110000001, 'SPRAY', 'Pest spray')");
+            Db.Seed("INSERT INTO tblTreatment (fldtxtTreatmentCode, fldtxtDescription) VALUES ('SPRAY', 'Pest spray')");
             using (Ui ui = new Ui())
             {
                 frmrbnMain f = Open("INSERT INTO Items (ItemNumber, ItemName) VALUES ('BARRIER', 'Termite barrier'), ('SPRAY', 'Pest spray'), ('BAIT', 'Rodent bait')");
@@ -51,7 +51,7 @@ namespace TelreZo.Tests
         public void SalesMemosSplitMergedAndProcessed()
         {
             Db.Clear("tblEmployee", "tblCustomer", "tblJOB", "tblJobService", "tblTreatment", "tblMYOBTreatment", "tblSuburbs");
-            Db.Exec("INSERT INTO tblSuburbs (fldlngBranchUniqueID, fldtxtSuburb, fldintPostCode) VALUES (110000005, 'WEST PERTH', 6005)");
+            int iWestPerth = Db.Seed("INSERT INTO tblSuburbs (fldtxtSuburb, fldintPostCode) VALUES ('WEST PERTH', 6005)")[0];
             using (Ui ui = new Ui(Ui.Press("No"), Ui.Press("OK"), Ui.Press("No")))
             {
                 frmrbnMain f = Open("INSERT INTO Employees (EmployeeID, LastName, FirstName) VALUES (3, 'Ross', 'Sam')",
@@ -77,7 +77,7 @@ namespace TelreZo.Tests
                 "j.fldtxtInvoiceNumber, j.fldcurrJobValue, e.fldtxtFirstName, j.flddateJobDate, j.fldlngBranchUniqueID " +
                 "FROM tblCustomer c JOIN tblJOB j ON j.fldlngCustuID = c.fldlngBranchUniqueID JOIN tblEmployee e ON e.fldlngBranchUniqueID = j.fldlngEmpuID ORDER BY j.fldtxtInvoiceNumber");
             Assert.Equal(2, dt.Rows.Count);
-            Assert.Equal(new object[] { "2", "14", "SMITH ST", 110000005, 21, "00000101", 330m, "ARLO", new System.DateTime(2024, 3, 15) }, dt.Rows[0].ItemArray.Take(9));
+            Assert.Equal(new object[] { "2", "14", "SMITH ST", iWestPerth, 21, "00000101", 330m, "ARLO", new System.DateTime(2024, 3, 15) }, dt.Rows[0].ItemArray.Take(9));
             Assert.Equal(new object[] { "BEACH RD", 22, "00000102", 99m, "BRYCE" }, new[] { 2, 4, 5, 6, 7 }.Select(c => dt.Rows[1][c]));
             Assert.Equal(new[] { "BARRIER", "SPRAY" }, Db.Table("SELECT t.fldtxtTreatmentCode FROM tblJobService s JOIN tblTreatment t ON t.fldlngBranchUniqueID = s.fldlngTreatmentuID WHERE s.fldlngJobuID = @p0 ORDER BY 1", dt.Rows[0][9]).Rows.Cast<DataRow>().Select(r => (string)r[0]));
             Assert.Equal(2, Db.Table("SELECT * FROM tblMYOBTreatment").Rows.Count);
@@ -91,19 +91,20 @@ namespace TelreZo.Tests
             "(22, 'PO Box 77', 'PERTH', 'WA', '6000', 'Australia', '9000 0002', ''), (23, '', '', '', '', '', '', '')",
             "INSERT INTO Sales (CardRecordID, InvoiceNumber) VALUES (21, '1'), (21, '2'), (22, '3'), (23, '4')" };
 
-        static void SeedValnotec()
+        // Returns SUBIACO's ID.
+        static int SeedValnotec()
         {
             Db.Clear("tblMailAddr", "tblSuburbs", "tblJOB");
-            Db.Exec("INSERT INTO tblSuburbs (fldlngBranchUniqueID, fldtxtSuburb, fldintPostCode) VALUES (110000008, 'SUBIACO', 6008)");
             Db.Exec("INSERT INTO tblJOB (fldlngBranchUniqueID, fldtxtReferenceNumber) VALUES (110000050, '21')");
+            return Db.Seed("INSERT INTO tblSuburbs (fldtxtSuburb, fldintPostCode) VALUES ('SUBIACO', 6008)")[0];
         }
 
         // What J7 and J10 write: the new mail addresses, the job linked, MYOB's card IDs.
-        static void AssertCustomersImported()
+        static void AssertCustomersImported(int iSubiaco)
         {
             DataTable dt = Db.Table("SELECT fldtxtUnitNumber, fldtxtStreetNumber, fldtxtStreetName, fldtxtPOBox, fldlngSuburb, fldintIndividual, fldtxtCustomerName, fldtxtOtherName, fldtxtPhone, fldlngMYOBCustomerTableID, fldlngBranchUniqueID FROM tblMailAddr WHERE fldlngMYOBCustomerTableID IN (21, 22, 23) ORDER BY fldlngMYOBCustomerTableID");
             Assert.Equal(2, dt.Rows.Count);
-            Assert.Equal(new object[] { "3", "25", "HAY ST", "", 110000008, 1, "Smith", "John", "9381 0001", 21 }, dt.Rows[0].ItemArray.Take(10));
+            Assert.Equal(new object[] { "3", "25", "HAY ST", "", iSubiaco, 1, "Smith", "John", "9381 0001", 21 }, dt.Rows[0].ItemArray.Take(10));
             Assert.Equal(new object[] { "PO BOX 77", 0, "Acme Pty Ltd", 22 }, new[] { 3, 5, 6, 9 }.Select(c => dt.Rows[1][c]));
             Assert.Equal("UNKNOWN", Db.Table("SELECT fldtxtSuburb FROM tblSuburbs WHERE fldlngBranchUniqueID = @p0", dt.Rows[1][4]).Rows[0][0]);
             Assert.Equal(dt.Rows[0][10], Db.Table("SELECT fldlngInvoiceTo FROM tblJOB").Rows[0][0]);
@@ -114,7 +115,7 @@ namespace TelreZo.Tests
         [Fact]
         public void CustomersFromMyobSplitAddedAndLinked()
         {
-            SeedValnotec();
+            int iSubiaco = SeedValnotec();
             using (Ui ui = new Ui(Ui.Press("No"), Ui.Press("Yes")))
             {
                 frmrbnMain f = Open(Customers);
@@ -128,13 +129,13 @@ namespace TelreZo.Tests
                 Assert.Contains("Process completed.", ui.Seen);
                 f.Close();
             }
-            AssertCustomersImported();
+            AssertCustomersImported(iSubiaco);
         }
 
         [Fact]
         public void CustomersFromSavedCsvAddedAndLinked()
         {
-            SeedValnotec();
+            int iSubiaco = SeedValnotec();
             using (Ui ui = new Ui(Ui.Press("No"), Ui.Press("Yes"), Ui.Press("OK"), Ui.Press("Yes"), Ui.Press("Yes"), OpenFile("MYOBCustomersDataAfterGridProcessing.csv")))
             {
                 frmrbnMain f = Open(Customers);
@@ -146,18 +147,18 @@ namespace TelreZo.Tests
                 Assert.Contains("Process completed.", ui.Seen);
                 f.Close();
             }
-            AssertCustomersImported();
+            AssertCustomersImported(iSubiaco);
         }
 
         [Fact]
         public void MyobCustomersComparedColouredAndProcessed()
         {
-            SeedValnotec();
-            Db.Exec("INSERT INTO tblMailAddr (fldlngBranchUniqueID, fldtxtCustomerName, fldtxtStreetNumber, fldtxtStreetName, fldlngMYOBCustomerTableID) VALUES (110000070, 'Brown', '10', 'KING RD', 99), (110000071, 'Green', '7', 'OTHER ST', 26), (110000073, 'White', '3', 'ELM ST', 0), (110000074, 'Black', '', '', 27)");
+            int iSubiaco = SeedValnotec();
+            int[] ids = Db.Seed("INSERT INTO tblMailAddr (fldtxtCustomerName, fldtxtStreetNumber, fldtxtStreetName, fldlngMYOBCustomerTableID) VALUES ('Brown', '10', 'KING RD', 99), ('Green', '7', 'OTHER ST', 26), ('White', '3', 'ELM ST', 0), ('Black', '', '', 27)");
             using (Ui ui = new Ui())
             {
                 frmrbnMain f = Open(Customers.Concat(new[] {
-                    "INSERT INTO Cards (CardRecordID, Name, LastName, CardIdentification) VALUES (24, 'Brown', 'Brown', '*None'), (25, 'Brown B', 'Brown B', '110000070'), (26, 'Green', 'Green', '*None'), (27, 'Black', 'Black', '110000073'), (28, 'White', 'White', '*None')",
+                    "INSERT INTO Cards (CardRecordID, Name, LastName, CardIdentification) VALUES (24, 'Brown', 'Brown', '*None'), (25, 'Brown B', 'Brown B', '" + ids[0] + "'), (26, 'Green', 'Green', '*None'), (27, 'Black', 'Black', '" + ids[2] + "'), (28, 'White', 'White', '*None')",
                     "INSERT INTO Address (CardRecordID, StreetLine1, City) VALUES (24, '10 King Rd', 'PERTH'), (25, '1 Other Rd', 'PERTH'), (26, '5 Bay Rd', 'PERTH'), (28, '3 Elm St', 'PERTH')",
                     "INSERT INTO Sales (CardRecordID, InvoiceNumber) VALUES (24, '5'), (25, '6'), (26, '7'), (28, '8')" }).ToArray());
                 Main.Menu(f, "COMPAREMYOBCUSTOMERSTOEBSMAILADDRPART1");
@@ -171,10 +172,10 @@ namespace TelreZo.Tests
                 Assert.Contains("Completed successfully", ui.Seen);
                 f.Close();
             }
-            AssertCustomersImported();
+            AssertCustomersImported(iSubiaco);
             Assert.Equal(6, Db.Table("SELECT * FROM tblMailAddr").Rows.Count);
             // Brown and Green are left alone; White gets its ID back from Black, which gets its own.
-            Assert.Equal(new[] { "*None", "*None", "110000074", "110000073" }, Myob.Table("SELECT CardIdentification FROM Cards WHERE CardRecordID IN (24, 26, 27, 28) ORDER BY CardRecordID").Rows.Cast<DataRow>().Select(r => (string)r[0]));
+            Assert.Equal(new[] { "*None", "*None", ids[3].ToString(), ids[2].ToString() }, Myob.Table("SELECT CardIdentification FROM Cards WHERE CardRecordID IN (24, 26, 27, 28) ORDER BY CardRecordID").Rows.Cast<DataRow>().Select(r => (string)r[0]));
         }
 
         // Types the file's full name into Mono's file dialog, then presses Open.
