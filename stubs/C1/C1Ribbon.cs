@@ -119,13 +119,13 @@ namespace C1.Win.C1Ribbon
     // Tab strip drawn on top; the shown tab's groups are GroupBoxes holding real Buttons.
     public class C1Ribbon : Control, ISupportInitialize
     {
-        const int TH = 24;
+        const int TH = 24, H = 100;
         readonly RibbonTabCollection tabs; internal RibbonTab sel; int init;
 
         public C1Ribbon()
         {
             SetStyle(ControlStyles.OptimizedDoubleBuffer | ControlStyles.AllPaintingInWmPaint | ControlStyles.ResizeRedraw, true);
-            tabs = new RibbonTabCollection(this); Dock = DockStyle.Top; Height = 100;
+            tabs = new RibbonTabCollection(this); Dock = DockStyle.Top; Height = H;
         }
 
         void ISupportInitialize.BeginInit() { init++; }
@@ -179,6 +179,14 @@ namespace C1.Win.C1Ribbon
         }
 
         protected override void OnFontChanged(EventArgs e) { base.OnFontChanged(e); Lay(); }
+
+        // The ribbon lays out its groups itself, at a height that holds two rows of buttons: the form's
+        // font scaling leaves that height and the groups alone, so every button shows whole.
+        protected override bool ScaleChildren { get { return false; } }
+        protected override void SetBoundsCore(int x, int y, int width, int height, BoundsSpecified specified)
+        {
+            base.SetBoundsCore(x, y, width, H, specified);
+        }
 
         protected override void OnPaint(PaintEventArgs e)
         {
