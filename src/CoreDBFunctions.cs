@@ -46,7 +46,6 @@ public class CoreDBFunctions
     //================================================
     ~CoreDBFunctions()
     {
-        Application.DoEvents();
         if (_cn != null)
         {
             if (_cn.State != ConnectionState.Closed)

@@ -105,7 +105,6 @@ namespace LordaRen
         /// </summary>
         ~clsLordaRen()
         {
-            Application.DoEvents();
             if (_cn != null)
             {
                 if (_cn.State != System.Data.ConnectionState.Closed)
