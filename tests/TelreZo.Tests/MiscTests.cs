@@ -26,7 +26,7 @@ namespace TelreZo.Tests
             Assert.Equal(0, "12.7".ToInt());
             Assert.Equal(0L, "-3".ToLong());
             Assert.Equal(0.0, ((object)null).ToDouble());
-            Assert.Equal(55, clsMisc.Val('7'));
+            Assert.Equal(7, clsMisc.Val('7'));
         }
 
         [Theory]
@@ -64,7 +64,9 @@ namespace TelreZo.Tests
             Assert.Equal(new DateTime(2025, 3, 1), dt.AddEx(1, 1, 1));
             Assert.Equal(new DateTime(2024, 3, 17), new DateTime(2024, 3, 3).AddEx(0, 0.5, 0));
             Assert.Equal(new DateTime(2024, 4, 1), new DateTime(2024, 3, 20).AddEx(0, 0.5, 0));
-            Assert.Equal(new DateTime(2026, 3, 20), new DateTime(2024, 3, 20).AddEx(2.5, 0, 0));
+            // A fraction of a year brings up a message, answered OK.
+            using (new Ui())
+                Assert.Equal(new DateTime(2026, 3, 20), new DateTime(2024, 3, 20).AddEx(2.5, 0, 0));
         }
 
         [Fact]
@@ -87,6 +89,7 @@ namespace TelreZo.Tests
             Assert.Equal("A-1b", clsMisc.CleanToAlphaNumExcept("A-1 b", "-"));
             Assert.True(clsMisc.TestForNumExcept("SMITH 12", ""));
             Assert.False(clsMisc.TestForNumExcept("SMITH ST", ""));
+            Assert.True(clsMisc.TestForNumExcept("UNIT/A", "/"));
             Assert.True(clsMisc.TestForAlphaNumExcept("-", "-"));
             Assert.False(clsMisc.TestForAlphaNumExcept(" ", "-"));
         }
@@ -113,6 +116,7 @@ namespace TelreZo.Tests
             Assert.Equal(0, cSoundEx.Compare("Robert", "Rupert"));
             Assert.Equal(4, cSoundEx.Difference("Smith", "Smyth"));
             Assert.Equal(2, cSoundEx.Difference("Anne", "Andrew"));
+            Assert.Equal(1, cSoundEx.Difference("A", "Smith"));
         }
 
         [Fact]

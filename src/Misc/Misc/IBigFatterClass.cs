@@ -72,6 +72,7 @@ namespace Misc.Misc
             // The text is read back whatever the result, so callers must check the returned
             // DialogResult before trusting value.
             value = textBox.Text;
+            form.Dispose();
             return dialogResult;
         }
 
@@ -125,8 +126,7 @@ namespace Misc.Misc
                 }
             }
 
-            // Only whole years are applied; any fractional part of dYears has no effect on the
-            // result.
+            // Only whole years are applied; a fractional part of dYears only brings up a message.
             if (dYears != 0)
             {
                 double remainder = 0;
@@ -134,7 +134,7 @@ namespace Misc.Misc
                 {
                     dtDate = dtDate.AddYears((int)Math.Truncate(dYears));
                 }
-                dYears = dYears - Math.Truncate(dYears);
+                remainder = dYears - Math.Truncate(dYears);
                 if (remainder != 0.0)
                 {
                     MessageBox.Show("Fractions of years is implemented");
@@ -669,14 +669,13 @@ namespace Misc.Misc
         }
 
         /// <summary>
-        /// Convert.ToInt32 on a char gives its character code, so '7' returns 55, and non-digits
-        /// return 0.
+        /// A digit gives its value, so '7' returns 7, and non-digits return 0.
         /// </summary>
         public static int Val(char value)
         {
             if (Char.IsDigit(value))
             {
-                return Convert.ToInt32(value);
+                return (int)Char.GetNumericValue(value);
             }
             else
                 return 0;
@@ -957,6 +956,7 @@ namespace Misc.Misc
                 }
 
                 bMatchFound = false;
+                j = 0;
                 while ((j <= (sException.Length - 1)) && (!bMatchFound))
                 {
                     eChar = sException.Substring(j, 1);

@@ -129,10 +129,11 @@ namespace Misc.SoundEx
 		    string s1 = SoundEx(data1);
 		    string s2 = SoundEx(data2);
 		    // The score runs from 1 to 4: equal codes give 4, and matching substrings of the first
-		    // code's digits are scored against the second code.
+		    // code's digits are scored against the second code. An empty code (null or one-character
+		    // word) matches no other.
 		    if ( s1 == s2 )
 			    diff = 4;
-		    else
+		    else if ( s1.Length > 0 && s2.Length > 0 )
 		    {
 			    string s1_4 = s1.Substring(1,3);
 			    string s1_5 = s1.Substring(2,2);
