@@ -72,9 +72,11 @@ public class CoreDBFunctions
     public DataSet DataSelect(string sSQL, string sDataSetDef)
     {
         _dAdapt = new SqlDataAdapter(sSQL, _cn);
-        _dAdapt.SelectCommand.CommandTimeout = 60000;
-        // Rows are added to the one shared DataSet under the given table name, so repeated calls
-        // build up in the same object.
+        _dAdapt.SelectCommand.CommandTimeout = 60;
+        // The one shared DataSet keeps each table name once: an earlier table of the same name is
+        // taken out, so it holds only this query's rows.
+        if (_dsData.Tables.Contains(sDataSetDef))
+            _dsData.Tables.Remove(sDataSetDef);
         _dAdapt.Fill(_dsData, sDataSetDef);
         return _dsData;
     }
@@ -110,7 +112,7 @@ public class CoreDBFunctions
         cmdCommand.CommandText = sSQL;
         cmdCommand.Connection = _cn;
         cmdCommand.CommandType = CommandType.Text;
-        cmdCommand.CommandTimeout = 60000;
+        cmdCommand.CommandTimeout = 60;
 
         // The connection is opened on demand and left open for later calls until Close.
         if (_cn.State == ConnectionState.Closed)
@@ -140,7 +142,7 @@ public class CoreDBFunctions
         cmdCommand.CommandText = sProcedureName;
         cmdCommand.Connection = _cn;
         cmdCommand.CommandType = CommandType.StoredProcedure;
-        cmdCommand.CommandTimeout = 60000;
+        cmdCommand.CommandTimeout = 60;
         if (_cn.State == ConnectionState.Closed)
         {
             this._cn.Open();
@@ -157,7 +159,7 @@ public class CoreDBFunctions
         // created in that database.
         cmdCommand.CommandText = "USE " + new SqlCommandBuilder().QuoteIdentifier((_sInitialCatalog ?? string.Empty).Trim());
         cmdCommand.Connection = _cn;
-        cmdCommand.CommandTimeout = 60000;
+        cmdCommand.CommandTimeout = 60;
 
         if (_cn.State == ConnectionState.Closed)
         {
@@ -225,8 +227,7 @@ public class CoreDBFunctions
         if (_dAdapt != null)
         {
             _dAdapt.Dispose();
-            // Clears the connection reference rather than the adapter, so the adapter stays set.
-            _cn = null;
+            _dAdapt = null;
         }
     }
     //================================================

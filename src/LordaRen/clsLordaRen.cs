@@ -145,8 +145,8 @@ namespace LordaRen
             // replaces the previous one. Fill opens a closed connection and closes it again, but
             // leaves an open one open.
             _dAdapt = new SqlDataAdapter(sSQL, _cn);
-            // CommandTimeout is in seconds.
-            _dAdapt.SelectCommand.CommandTimeout = 60000;
+            // CommandTimeout is in seconds: a query fails after a minute.
+            _dAdapt.SelectCommand.CommandTimeout = 60;
             _dAdapt.Fill(DS, sDataSetDef);
 
             return DS;
@@ -195,7 +195,7 @@ namespace LordaRen
             oPost.CommandText = sSQL;
             oPost.Connection = this._cn;
             oPost.CommandType = CommandType.Text;
-            oPost.CommandTimeout = 60000;
+            oPost.CommandTimeout = 60;
 
             // The connection is opened on demand and left open for later calls; Close releases it.
             if (_cn.State == ConnectionState.Closed)
@@ -227,7 +227,7 @@ namespace LordaRen
             oPost.CommandText = sProcedureName;
             oPost.Connection = this._cn;
             oPost.CommandType = CommandType.StoredProcedure;
-            oPost.CommandTimeout = 60000;
+            oPost.CommandTimeout = 60;
 
             if (_cn.State == ConnectionState.Closed)
             {
@@ -247,7 +247,7 @@ namespace LordaRen
             // Switches the session to this branch's catalog before the procedure text runs.
             oPost.CommandText = "USE " + _sInitialCatalog;
             oPost.Connection = this._cn;
-            oPost.CommandTimeout = 60000;
+            oPost.CommandTimeout = 60;
 
             if (_cn.State == ConnectionState.Closed)
             {
@@ -394,7 +394,7 @@ namespace LordaRen
             if (_dAdapt != null)
             {
                 _dAdapt.Dispose();
-                _cn = null;
+                _dAdapt = null;
             }
         }
 
@@ -864,11 +864,12 @@ namespace LordaRen
             {
                 _sSqlConnection = clsMisc.Instance.IniReadValue("TelreZo", "VALNOTECConnectionString", sVALNOTEC3Param);
 
-                // SqlConnection rejects the OLE DB "Provider" keyword, so that part is removed and
-                // the rest is rebuilt.
-                if (_sSqlConnection.ToUpper().IndexOf("PROVIDER") > -1)
+                // SqlConnection rejects the OLE DB "Provider" keyword, so that part, where there is
+                // one, is removed and the rest is rebuilt; the data source and catalog are read on
+                // the way.
+                if (_sSqlConnection.Length > 0)
                 {
-                    // old version of sql connection string in the ini file so fix it it.
+                    // an old version of sql connection string in the ini file has a provider, so fix it.
                     string sSqlConnectionNew = "";
                     string[] sSqlConnectionSplit = _sSqlConnection.Split(';');
 
@@ -994,17 +995,19 @@ namespace LordaRen
         }
 
         /// <summary>
-        /// Returns the index of the field in the list, or -1 when not found. Indexing a DataRow
-        /// with -1 throws.
+        /// Returns the column of the field in the select list, which leaves out entries of three
+        /// characters or fewer, or -1 when not found. Indexing a DataRow with -1 throws.
         /// </summary>
         private int GetFieldNameOffset(List<string[]> TableFields, string sFieldNameWanted)
         {
-            for (int i = 0; i < TableFields.Count; i++)
+            for (int i = 0, iColumn = 0; i < TableFields.Count; i++)
             {
                 if (TableFields[i][0].ToUpper().Trim() == sFieldNameWanted.ToUpper().Trim())
                 {
-                    return i;
+                    return iColumn;
                 }
+                if (TableFields[i][0].Length > 3)
+                    iColumn++;
             }
             return -1;
         }

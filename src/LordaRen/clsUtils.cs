@@ -392,8 +392,7 @@ namespace LordaRen
                             {
                                 // Re-adds the primary key on fldlngUniqueID. This assumes every
                                 // TBL table has that column and that it is now NOT NULL; otherwise
-                                // the statement fails and, with no catch here, the whole check
-                                // stops.
+                                // VALNOTECDataUpdate shows the failure and the check goes on.
                                 valnotecI.VALNOTECDataUpdate("ALTER TABLE " + Table.Name + " ADD PRIMARY KEY (fldlngUniqueID)");
                                 valnotecI.Close();
                             }

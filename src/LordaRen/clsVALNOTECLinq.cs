@@ -23,37 +23,40 @@ namespace LordaRen
 
 		public void VALNOTEC3LINQTest()
 		{
-			LINQ_SQLDataContext dc = new LINQ_SQLDataContext(SqlConnection);
-
-			var vwTasks =
-					from t in dc.tblMailAddrs
-					select t;
-
-			// add a record...
-
-			tblMailAddr newtask = new tblMailAddr ();
-
-			newtask.fldtxtCustomerName = "New job";
-			SetDefaults(newtask);
-
-			dc.tblMailAddrs.InsertOnSubmit(newtask);
-
-			try 
+			using (LINQ_SQLDataContext dc = new LINQ_SQLDataContext(SqlConnection))
 			{
+
+				var vwTasks =
+						from t in dc.tblMailAddrs
+						select t;
+
+				// add a record...
+
+				tblMailAddr newtask = new tblMailAddr ();
+
+				newtask.fldtxtCustomerName = "New job";
+				SetDefaults(newtask);
+
+				dc.tblMailAddrs.InsertOnSubmit(newtask);
+
+				try 
+				{
+					dc.SubmitChanges();
+				}
+				catch (Exception E)
+				{
+					MessageBox.Show("SaveAction():" + E.Message);
+					return;
+				}
+
+				// Only after the first submit does fldlngUniqueID carry the database-assigned number;
+				// e.g. ID 42 gives branch 110000042.
+				newtask.fldlngBranchUniqueID = 110000000 + newtask.fldlngUniqueID;
+				// This second submit sits outside the try, so a failure here is thrown to the caller
+				// rather than shown in a message box.
 				dc.SubmitChanges();
+				Console.WriteLine("record inserted as ID : {0}", newtask.fldlngUniqueID);
 			}
-			catch (Exception E)
-			{
-				MessageBox.Show("SaveAction():" + E.Message);
-			}
-
-			// Only after the first submit does fldlngUniqueID carry the database-assigned number;
-			// e.g. ID 42 gives branch 110000042.
-			newtask.fldlngBranchUniqueID = 110000000 + newtask.fldlngUniqueID;
-			// This second submit sits outside the try, so a failure here is thrown to the caller
-			// rather than shown in a message box.
-			dc.SubmitChanges();
-			Console.WriteLine("record inserted as ID : {0}", newtask.fldlngUniqueID);
 		}
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.IO;
 using System.Linq;
 using LordaRen;
 using Xunit;
@@ -45,6 +46,12 @@ namespace TelreZo.Tests
             }
             object[] r = Db.Table("SELECT fldtxtCustomerName, fldlngBranchUniqueID - fldlngUniqueID FROM tblMailAddr").Rows.Cast<DataRow>().Single().ItemArray;
             Assert.Equal(new object[] { "New job", 110000000 }, r);
+            // A failed insert is shown once and not tried again.
+            using (Ui ui = new Ui())
+            {
+                new clsVALNOTECLinq("Data Source=127.0.0.1,1;Initial Catalog=" + Db.Catalog + ";User ID=sa;Password=sa").VALNOTEC3LINQTest();
+                Assert.Single(ui.Seen);
+            }
         }
 
         [Fact]
@@ -61,6 +68,10 @@ namespace TelreZo.Tests
             Assert.Equal("Ms Jane Brown 5 2 7 Rose Ave NOWHERE ", lr.GetFullMailAddress(110000003, true, ""));
             Assert.Equal("The Browns 5 2 7 Rose Ave NOWHERE ", lr.GetFullMailAddress(110000003, true, "The Browns"));
             Assert.Equal("", lr.GetFullMailAddress(110000099, true, ""));
+            // A blank line in the TableDefs section leaves the columns in step.
+            string sTableDefs = @"C:\SID\valnotec3\TableDefs.txt";
+            File.WriteAllText(sTableDefs, File.ReadAllText(sTableDefs).Replace("fldintContactPerson", "\r\nfldintContactPerson"));
+            Assert.Equal("Mr John Smith , Acme Pty Ltd PO Box 45 DARWIN 0800", lr.GetFullMailAddress(110000002, true, ""));
         }
 
         [Fact]
@@ -113,6 +124,9 @@ namespace TelreZo.Tests
             int iMax = (int)Db.Table("SELECT MAX(fldlngUniqueID) FROM tblJobService").Rows[0][0];
             Assert.Equal(110000000 + iMax, Open().VALNOTECUpdateBranchUniqueIDUsingMAXRecord("tblJobService"));
             Assert.Equal(new object[] { 0, 110000000 + iMax }, Db.Table("SELECT fldlngBranchUniqueID FROM tblJobService ORDER BY fldlngUniqueID").Rows.Cast<DataRow>().Select(r => r[0]).ToArray());
+            // A connection string without the OLE DB provider part gives the same branch.
+            File.WriteAllText(Run.Valnotec3Cfg, File.ReadAllText(Run.Valnotec3Cfg).Replace("Provider=SQLOLEDB;", ""));
+            Assert.Equal(110000000 + iMax, new clsLordaRen(Run.Valnotec3Cfg, true).VALNOTECUpdateBranchUniqueIDUsingMAXRecord("tblJobService"));
         }
 
         [Fact]
