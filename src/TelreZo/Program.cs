@@ -163,6 +163,8 @@ namespace TelreZo
             {
                 Zip.Entries.Add(s_F);
             }            
+
+            Zip.Close();
         }
     }
 

@@ -146,7 +146,7 @@ namespace TelreZo
 				//TEMP TABLE STUFF END
 
 				DialogResult dr = DialogResult.Yes;
-				if (iSilent == 1) {
+				if (iSilent == 0) {
 					dr = MessageBox.Show("The grid shows all the customer records in MYOB " + 
 						"\r\nWould you like to proceed with pre-processing these address ready for VALNOTEC?",
 						"pre-processing for VALNOTEC",
@@ -258,7 +258,7 @@ namespace TelreZo
 				"Records rejected by VALNOTEC = " + iVALNOTECRejectCount + ", " +
 				"Records rejected by User = " + iUserRejectCount;
 			if (iSilent == 0) {
-				if (iMYOBRejectCount > 0) {
+				if (iMYOBRejectCount + iVALNOTECRejectCount > 0) {
 					MessageBox.Show((iMYOBRejectCount + iVALNOTECRejectCount) + " records failed to import (or were not required) for VALNOTEC");
 				} else {
 					MessageBox.Show("Completed successfully");
@@ -868,7 +868,7 @@ namespace TelreZo
 
 			using (LordaRen.clsLordaRen eb = new LordaRen.clsLordaRen(clsMisc.Instance.VALNOTEC3ConfigFile(), true)) {
 				OpenODBCConnection();
-				OdbcDataAdapter odbcDA = new OdbcDataAdapter("SELECT top 1 SaleID FROM Sales ORDER BY SaleID",
+				OdbcDataAdapter odbcDA = new OdbcDataAdapter("SELECT MAX(SaleID) FROM Sales",
 												 _OdbcConn);
 				DataTable dt = new DataTable();
 				odbcDA.Fill(dt);
@@ -1368,7 +1368,7 @@ namespace TelreZo
 			using (LordaRen.clsLordaRen eb = new LordaRen.clsLordaRen(clsMisc.Instance.VALNOTEC3ConfigFile(), true)) {
 				sEmployees = sEmployees.Replace(",", " "); //get rid of commas
 				while (sEmployees.IndexOf("  ") >= 0) { sEmployees = sEmployees.Replace("  ", " ");}
-				string [] techNames = System.Text.RegularExpressions.Regex.Split(sEmployees.ToString().Trim(), ",");
+				string [] techNames = System.Text.RegularExpressions.Regex.Split(sEmployees.ToString().Trim(), " ");
 				iEmployeeID = 0;
 				if (techNames.Length <= 0 || techNames[0].Trim().Length <= 0) {
 					DataTable dt = eb.VALNOTECDataSelect("SELECT fldlngBranchUniqueID FROM tblEmployee WHERE fldtxtFirstName = 'UNKNOWN'");
@@ -1476,7 +1476,7 @@ namespace TelreZo
 								"1," +
 								"'" + StringExtensions.Left(_slEmployees[i].Trim(), 2) + "', " +
 								"'" + _slEmployees[i].Trim() + "', " +
-								"'password')";
+								"'" + Guid.NewGuid().ToString("N") + "')";
 						eb.VALNOTECDataInsert(sql);
 						int iUniqueID = eb.VALNOTECUpdateBranchUniqueIDUsingMAXRecord("tblEmployee");
 					}
@@ -1934,6 +1934,8 @@ namespace TelreZo
 			//An Assumption made here is that the MYOB Customers Address will be formatted thus:
 			//UNIT/NUMBER STREETNAME STREETTYPE SUBURB
 			_lblStatusBarText.Text = "Processing Customers addresses ...";
+			clsMisc.ValidatePath("C:\\PELRORIX\\TelreZo");
+			clsMisc.WriteStringToFile("C:\\PELRORIX\\TelreZo\\MYOBCustomersDataAddressRejects.txt", "", true,false);
 			for (int iRow = 1; iRow < _grdData.Rows.Count; iRow++) {
 				s1 = String.Empty;
 				sAddress = String.Empty;
@@ -1942,8 +1944,6 @@ namespace TelreZo
 				sVALNOTEC3Lot = String.Empty;
 				sVALNOTEC3Unit = String.Empty;
 
-				clsMisc.ValidatePath("C:\\PELRORIX\\TelreZo");
-				clsMisc.WriteStringToFile("C:\\PELRORIX\\TelreZo\\MYOBCustomersDataAddressRejects.txt", "", true,false);
 				iIndex = 0;
 				_lblStatusBarText.Text = "Processing Customers Addresses " + iRow.ToString() + " of " + (_grdData.Rows.Count - 1).ToString();
 				_grdData.ShowCell(iRow, iOffset + 8);
@@ -2069,6 +2069,8 @@ namespace TelreZo
 			//SITE ADDRESS: ; TECH ; JOBS
 			_lblStatusBarText.Text = "Processing addresses ...";
 
+			clsMisc.ValidatePath("C:\\PELRORIX\\TelreZo");
+			clsMisc.WriteStringToFile("C:\\PELRORIX\\TelreZo\\SalesDataAddressRejectsWithGridProcess.txt", "", true, false);
 			for (int iRow = 1; iRow < _grdData.Rows.Count; iRow++) {
 				s1 = String.Empty;
 				sAddress = String.Empty;
@@ -2076,8 +2078,6 @@ namespace TelreZo
 				sVALNOTEC3Lot = String.Empty;
 				sVALNOTEC3Unit = String.Empty;
 
-				clsMisc.ValidatePath("C:\\PELRORIX\\TelreZo");
-				clsMisc.WriteStringToFile("C:\\PELRORIX\\TelreZo\\SalesDataAddressRejectsWithGridProcess.txt", "", true, false);
 				iIndex = 0;
 				_lblStatusBarText.Text = "Processing Sales Addresses " + iRow.ToString() + " 0f " + _grdData.Rows.Count.ToString();
 				_grdData.ShowCell(iRow, 1);

@@ -97,6 +97,7 @@ namespace TelreZo
             {
                 grdSettings.Rows[grdSettings.Row].StyleNew.ForeColor = Color.Black;
             }
+            _bAlreadySaved = false;
         }
 
         /// <summary>
@@ -152,6 +153,7 @@ namespace TelreZo
                     // Inserts an empty row above the current one; it is only written on save once
                     // it has a section or an item.
                     grdSettings.Rows.Insert(grdSettings.Row);
+                    _bAlreadySaved = false;
                     break;
 
                 case "EDIT":
@@ -159,10 +161,14 @@ namespace TelreZo
                     break;
 
                 case "DELETE":
+                    // Row 0 is the header: with no data row selected there is nothing to delete.
+                    if (grdSettings.Row < 1)
+                        break;
                     DialogResult dlgDelRow = MessageBox.Show("Delete this row?", "Config Editor", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1, 0);
                     if (dlgDelRow == DialogResult.Yes)
                     {
                         grdSettings.Rows.Remove(grdSettings.Row);
+                        _bAlreadySaved = false;
                     }
                     break;
 
@@ -172,8 +178,9 @@ namespace TelreZo
                     dlgSelectFile.DefaultExt = "myo";
                     dlgSelectFile.Filter = "Select a File (*.myo)|*.myo|Comma Delimited Files(*.csv)|*.csv|Excel Import Files (*.xls)|*.xls|Text Files (*.txt)|*.txt|MYOB Files (*.myo)|*.myo|All Files (*.*)|*.*";
                     // The current data value is treated as a path so the dialog opens in its
-                    // folder; an empty directory falls back to the C drive root.
-                    string sPath = Path.GetDirectoryName(grdSettings[grdSettings.Row, 2].ToString());
+                    // folder; an empty value or directory falls back to the C drive root.
+                    string sPath = Convert.ToString(grdSettings[grdSettings.Row, 2]);
+                    if (sPath.Length > 0) sPath = Path.GetDirectoryName(sPath);
                     if(sPath == string.Empty) sPath = "C:\\";
                     dlgSelectFile.InitialDirectory = sPath;
                     dlgSelectFile.Title = "Select a file to use";
@@ -184,6 +191,7 @@ namespace TelreZo
                     else if (File.Exists(dlgSelectFile.FileName))
                     {
                         grdSettings[grdSettings.Row, 2] = dlgSelectFile.FileName;
+                        _bAlreadySaved = false;
                     }
 
                     break;
@@ -191,8 +199,8 @@ namespace TelreZo
 
                 case "SAVE":
                     Save(true);
-                    // Marks the form as saved so closing later does not prompt again; edits made
-                    // after this are not offered for saving on close.
+                    // Marks the form as saved so closing later does not prompt again, until a later
+                    // edit clears the mark.
                     _bAlreadySaved = true;
                     break;
 
@@ -251,9 +259,10 @@ namespace TelreZo
                     else if (grdSettings[iRow, 1] != null && grdSettings[iRow, 1].ToString().Length > 0 && grdSettings[iRow, 1].ToString().Length > 0)
                     {
                         // A commented row is written back with its leading "'" in the item, so
-                        // "'Port=80" round-trips as the same line; an empty Data cell gives
-                        // "Item=".
-                        clsMisc.WriteStringToFile(_sConfigFile, grdSettings[iRow, 1].ToString() + "=" + Convert.ToString(grdSettings[iRow, 2]) + "\r\n", false, true);
+                        // "'Port=80" round-trips as the same line, and a comment that had no "="
+                        // gets none; an empty Data cell gives "Item=".
+                        string sData = grdSettings[iRow, 2] == null && grdSettings[iRow, 1].ToString().TrimStart().Left(1) == "'" ? "" : "=" + Convert.ToString(grdSettings[iRow, 2]);
+                        clsMisc.WriteStringToFile(_sConfigFile, grdSettings[iRow, 1].ToString() + sData + "\r\n", false, true);
                     }
                 }
             }

@@ -450,6 +450,8 @@ namespace TelreZo
 
         private void ToggleNodeState()
         {
+            if (_grdMenu.Row < 0)
+                return;
             Row myRow = _grdMenu.Rows[_grdMenu.Row];
 
             if (!myRow.IsNode)              // Make sure it's a node first
@@ -460,7 +462,8 @@ namespace TelreZo
 
         private void ActionProcess()
         {
-            if (_bIsWorking)
+            // An empty menu grid (no menu file loaded) has no current row.
+            if (_bIsWorking || _grdMenu.Row < 0)
                 return;
 
             _tMenuData tMyRecord = (_tMenuData)_grdMenu.Rows[_grdMenu.Row].UserData;
@@ -496,19 +499,24 @@ namespace TelreZo
 
                     _grdMenu.SetCellStyle(_grdMenu.Row, 0, "csSelected");
 
-                    switch (tMyRecord.Function.ToUpper())
+                    try
                     {
-                        // CLIENTADD from the tree always passes type code 1.
-                        case "CLIENTADD":
-                            _cProcess.RunProcess(this, tMyRecord.Function, "1");
-                            break;
+                        switch (tMyRecord.Function.ToUpper())
+                        {
+                            // CLIENTADD from the tree always passes type code 1.
+                            case "CLIENTADD":
+                                _cProcess.RunProcess(this, tMyRecord.Function, "1");
+                                break;
 
-                        default:
-                            _cProcess.RunProcess(this, tMyRecord.Function, "");
-                            break;
+                            default:
+                                _cProcess.RunProcess(this, tMyRecord.Function, "");
+                                break;
+                        }
                     }
-
-                    _bIsWorking = false;
+                    finally
+                    {
+                        _bIsWorking = false;
+                    }
                 }
             }
 
@@ -661,8 +669,9 @@ namespace TelreZo
 
                             _grdMenu.SetCellImage(iCurrentRow, 0, _imgList1.Images[0]);
 
-                            // The function is optional. A FUNCTION row without field 6 keeps a
-                            // null Function.
+                            // The function is optional. A FUNCTION row without field 6 gets an
+                            // empty Function.
+                            strMyMenu.Function = "";
                             if (sItems.Length > 6 && sItems[6].Length > 0) // Don't need a function if it's an edit
                                 strMyMenu.Function = sItems[6];
                             
@@ -838,6 +847,7 @@ namespace TelreZo
             {
 
             }
+            tDlg.Dispose();
         }
 
         private void btnToolsExit_Click(object sender, EventArgs e)
@@ -952,61 +962,66 @@ namespace TelreZo
                 // the pass after that step finishes rather than in the middle of it.
                 _bIsWorking = true;
 
-                if (!_bStopAutoMode)
+                try
                 {
-                    // The order matters. Contacts are compared, all rows are selected, and then
-                    // the selection is processed. Only after that does the jobs pass run, so
-                    // customers exist before sales are sent.
-                    _cProcess.RunProcess(this, "COMPAREEBSCONTACTSTOMYOBCUSTOMERSPART1", 1);
+                    if (!_bStopAutoMode)
+                    {
+                        // The order matters. Contacts are compared, all rows are selected, and then
+                        // the selection is processed. Only after that does the jobs pass run, so
+                        // customers exist before sales are sent.
+                        _cProcess.RunProcess(this, "COMPAREEBSCONTACTSTOMYOBCUSTOMERSPART1", 1);
+                    }
+
+                    if (!_bStopAutoMode)
+                    {
+                        _cProcess.RunProcess(this, "FIRSTCOLUMNSELECTALL", 1);
+                    }
+
+                    if (!_bStopAutoMode)
+                    {
+                        _cProcess.RunProcess(this, "COMPAREEBSCONTACTSTOMYOBCUSTOMERSPART2", 1);
+                    }
+
+                    if (!_bStopAutoMode)
+                    {
+                        // The tabs are disabled again and the Auto tab reselected before the jobs
+                        // pass, so the user stays on the auto controls between steps.
+                        ribbonTabEdit.Enabled = false;
+                        ribbonTabFile.Enabled = false;
+
+                        ribbonTabAuto.Selected = true;
+                        _cProcess.RunProcess(this, "COMPAREEBSJOBSTOMYOBSALESPART1", 1);
+                    }
+
+                    if (!_bStopAutoMode)
+                    {
+                        _cProcess.RunProcess(this, "FIRSTCOLUMNSELECTALL", 1);
+                    }
+
+                    if (!_bStopAutoMode)
+                    {
+                        _cProcess.RunProcess(this, "COMPAREEBSJOBSTOMYOBSALESPART2", 1);
+                    }
+
+                    if (!_bStopAutoMode)
+                    {
+                        ribbonTabEdit.Enabled = false;
+                        ribbonTabFile.Enabled = false;
+
+                        ribbonTabAuto.Selected = true;
+
+                        lblStatusBarText.Text = "Running Auto Mode";
+
+                        // The counter is reset only when the pass was not stopped. A stopped pass
+                        // leaves the counter at 0, which the Stop handler has already set.
+                        _iTimerCounter = 0;
+                        _bIsWorking = false;
+                    }
                 }
-
-                if (!_bStopAutoMode)
+                finally
                 {
-                    _cProcess.RunProcess(this, "FIRSTCOLUMNSELECTALL", 1);
-                }
-
-                if (!_bStopAutoMode)
-                {
-                    _cProcess.RunProcess(this, "COMPAREEBSCONTACTSTOMYOBCUSTOMERSPART2", 1);
-                }
-
-                if (!_bStopAutoMode)
-                {
-                    // The tabs are disabled again and the Auto tab reselected before the jobs
-                    // pass, so the user stays on the auto controls between steps.
-                    ribbonTabEdit.Enabled = false;
-                    ribbonTabFile.Enabled = false;
-
-                    ribbonTabAuto.Selected = true;
-                    _cProcess.RunProcess(this, "COMPAREEBSJOBSTOMYOBSALESPART1", 1);
-                }
-
-                if (!_bStopAutoMode)
-                {
-                    _cProcess.RunProcess(this, "FIRSTCOLUMNSELECTALL", 1);
-                }
-
-                if (!_bStopAutoMode)
-                {
-                    _cProcess.RunProcess(this, "COMPAREEBSJOBSTOMYOBSALESPART2", 1);
-                }
-
-                if (!_bStopAutoMode)
-                {
-                    ribbonTabEdit.Enabled = false;
-                    ribbonTabFile.Enabled = false;
-
-                    ribbonTabAuto.Selected = true;
-
-                    lblStatusBarText.Text = "Running Auto Mode";
-
-                    // The counter is reset only when the pass was not stopped. A stopped pass
-                    // leaves the counter at 0, which the Stop handler has already set.
-                    _iTimerCounter = 0;
                     _bIsWorking = false;
                 }
-
-                _bIsWorking = false;
             }
         }
 

@@ -20,6 +20,9 @@ namespace C1.C1Zip
         }
 
         public C1ZipEntryCollection Entries { get { return entries; } }
+
+        // Each Add leaves the archive closed on disk, so Close only ends its use.
+        public void Close() { path = null; }
     }
 
     public class C1ZipEntryCollection

@@ -48,10 +48,8 @@ namespace TelreZo.Tests
             Assert.Equal(new object[] { true, "DF_CheckTest" }, new[] { Column("fldintPostCode")[0], Column("fldtxtState")[1] });
 
             string sLabel = null;
-            Form fTools = null;
             Ui ui = new Ui(d =>
             {
-                fTools = d;
                 try
                 {
                     Ui.Press("Check Database")(d); // the check runs to its end within the click
@@ -60,7 +58,6 @@ namespace TelreZo.Tests
                 finally { Ui.Press("Close")(d); }
             });
             using (ui) Main.Button(f, "File", "Tools");
-            fTools.Dispose(); // the program keeps no reference to its dialog; under Mono a finalized form fails in GDI+
             f.Close();
 
             Assert.Equal("COMPLETED", sLabel);

@@ -27,6 +27,8 @@ namespace TelreZo.Tests
                 Assert.Equal("Company Name", grd[0, 1]);
                 Assert.Equal(new object[] { 110000002, "Acme Pty Ltd", 110000001, "Zeta Pty Ltd" }, new[] { grd[1, 0], grd[1, 1], grd[2, 0], grd[2, 1] });
                 Assert.False(Run.Field<bool>(grd.Cols[0], "vis"));
+                Main.Tab(f, "File");
+                Assert.True(Main.CanClick(f, "Tools"));
                 f.Close();
             }
         }
@@ -105,6 +107,8 @@ namespace TelreZo.Tests
             }))
             {
                 frmrbnMain f = Main.Open();
+                // An edit with no client listed fails; the list after it still runs.
+                Record.Exception(() => Main.Popup(f, -1, "Edit"));
                 Main.Menu(f, "LISTCLIENTSCOMPANY");
                 C1FlexGrid grd = Main.DataGrid(f);
                 grd.Row = 2;

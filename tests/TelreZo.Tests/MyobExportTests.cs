@@ -90,7 +90,7 @@ namespace TelreZo.Tests
                 Myob.NewCompanyFile();
                 Myob.Exec("INSERT INTO Cards (Name, LastName) VALUES ('Acme', 'Acme')");
                 Myob.Exec("INSERT INTO Items (ItemNumber) VALUES ('TERM'), ('PEST')");
-                Myob.Exec("INSERT INTO Sales (SaleID, CardRecordID, InvoiceNumber) VALUES (5, 1, '00000777')");
+                Myob.Exec("INSERT INTO Sales (SaleID, CardRecordID, InvoiceNumber) VALUES (2, 1, '2'), (5, 1, '00000777')");
                 Main.Menu(f, "COMPAREEBSJOBSTOMYOBSALESPART1");
                 C1FlexGrid grd = Main.DataGrid(f);
                 Assert.Equal(new object[] { "110000101", "110000102", "110000103" }, Ids(grd).OrderBy(o => o).ToArray());
@@ -98,7 +98,7 @@ namespace TelreZo.Tests
                 Exception ex = Record.Exception(() => Main.Button(f, "Edit", "Process Selection"));
                 Assert.Equal(new object[] { "110000102", "110000103" }, left.OrderBy(o => o).ToArray());
                 Assert.Equal(Color.LemonChiffon, colours[Array.IndexOf(left, "110000102")]);
-                Assert.Equal(new[] { "5|00000777|||0|0|", "6|5|110000101|12/03/2024 12:00:00 AM|330|0|Jones 7 High St BONDI; ARLO Smith; TERM,PEST" },
+                Assert.Equal(new[] { "2|2|||0|0|", "5|00000777|||0|0|", "6|5|110000101|12/03/2024 12:00:00 AM|330|0|Jones 7 High St BONDI; ARLO Smith; TERM,PEST" },
                     Myob.Table("SELECT SaleID, InvoiceNumber, CustomerPONumber, InvoiceDate, OutstandingBalance, TotalPaid, Memo FROM Sales ORDER BY SaleID")
                     .Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray)));
                 Assert.Equal(new[] { "TERM|1|200|220|200|220|GST|20", "PEST|2|50|55|100|110|GST|10" },

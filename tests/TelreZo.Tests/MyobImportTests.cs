@@ -59,20 +59,23 @@ namespace TelreZo.Tests
                     "INSERT INTO Cards (CardRecordID, Name) VALUES (21, 'Smith'), (22, 'Jones'), (23, 'Brown')",
                     "INSERT INTO Sales (SaleID, CardRecordID, InvoiceNumber, InvoiceDate, Memo, SalesPersonID, OutstandingBalance, TotalPaid) VALUES " +
                     "(1, 21, '00000101', '2024-03-15', '2/14 Smith St West Perth Termite Inspection ARLO', 3, 220, 110), " +
-                    "(2, 22, '00000102', '2024-04-02', 'Lot 7 Beach Rd Fremantle BRYCE', 3, 0, 99), (3, 23, '00000103', '2024-04-03', 'Call back', 3, 0, 10)",
+                    "(2, 22, '00000102', '2024-04-02', 'Lot 7 Beach Rd Fremantle BRYCE, ARLO', 3, 0, 99), (3, 23, '00000103', '2024-04-03', 'Call back', 3, 0, 10)",
                     "INSERT INTO ItemSaleLinesAll (SaleID, ItemID) VALUES (1, 1), (1, 2), (2, 1), (3, 1)");
                 Main.Menu(f, "EBSIMPORTMYOBSALESALL");
                 C1FlexGrid grd = Main.DataGrid(f);
                 Assert.Equal(4, grd.Rows.Count);
                 Assert.Equal(new[] { "", "2", "14", "SMITH ST", "WEST PERTH", "TERMITE INSPECTION", "ARLO", "SPRAY,BARRIER" },
                     new[] { 4, 5, 6, 7, 8, 9, 10, 13 }.Select(c => grd[1, c].ToString()));
-                Assert.Equal(new[] { "LOT 7", "BEACH RD", "FREMANTLE", "BRYCE" }, new[] { 4, 7, 8, 10 }.Select(c => grd[3, c].ToString()));
+                Assert.Equal(new[] { "LOT 7", "BEACH RD", "FREMANTLE", "BRYCE ARLO" }, new[] { 4, 7, 8, 10 }.Select(c => grd[3, c].ToString()));
                 Main.Button(f, "Edit", "Process Selection");
                 Assert.Contains("Process completed.", ui.Seen);
                 Assert.Contains("Rejected MYOB ID (Not Enough Data) - 23", File.ReadAllText(Directory.GetFiles(".", @"C:\PELRORIX\TelreZo\ExportToEBStblCustomerRejects*").Single()));
                 f.Close();
             }
             Assert.Equal(1, Db.Table("SELECT * FROM tblEmployee WHERE fldtxtFirstName = 'BRYCE' AND fldlngBranchUniqueID > 110000000").Rows.Count);
+            // Each added employee gets a password of its own.
+            string[] sPasswords = Db.Table("SELECT fldtxtPassword FROM tblEmployee").Rows.Cast<DataRow>().Select(r => (string)r[0]).ToArray();
+            Assert.Equal(sPasswords.Length, sPasswords.Distinct().Count());
             DataTable dt = Db.Table("SELECT c.fldtxtUnitNumber, c.fldtxtStreetNumber, c.fldtxtStreetName, c.fldlngSuburb, c.fldlngMYOBSalesTableID, " +
                 "j.fldtxtInvoiceNumber, j.fldcurrJobValue, e.fldtxtFirstName, j.flddateJobDate, j.fldlngBranchUniqueID " +
                 "FROM tblCustomer c JOIN tblJOB j ON j.fldlngCustuID = c.fldlngBranchUniqueID JOIN tblEmployee e ON e.fldlngBranchUniqueID = j.fldlngEmpuID ORDER BY j.fldtxtInvoiceNumber");
@@ -155,13 +158,14 @@ namespace TelreZo.Tests
         {
             int iSubiaco = SeedValnotec();
             int[] ids = Db.Seed("INSERT INTO tblMailAddr (fldtxtCustomerName, fldtxtStreetNumber, fldtxtStreetName, fldlngMYOBCustomerTableID) VALUES ('Brown', '10', 'KING RD', 99), ('Green', '7', 'OTHER ST', 26), ('White', '3', 'ELM ST', 0), ('Black', '', '', 27)");
-            using (Ui ui = new Ui())
+            using (Ui ui = new Ui(Ui.Press("Yes")))
             {
                 frmrbnMain f = Open(Customers.Concat(new[] {
                     "INSERT INTO Cards (CardRecordID, Name, LastName, CardIdentification) VALUES (24, 'Brown', 'Brown', '*None'), (25, 'Brown B', 'Brown B', '" + ids[0] + "'), (26, 'Green', 'Green', '*None'), (27, 'Black', 'Black', '" + ids[2] + "'), (28, 'White', 'White', '*None')",
                     "INSERT INTO Address (CardRecordID, StreetLine1, City) VALUES (24, '10 King Rd', 'PERTH'), (25, '1 Other Rd', 'PERTH'), (26, '5 Bay Rd', 'PERTH'), (28, '3 Elm St', 'PERTH')",
                     "INSERT INTO Sales (CardRecordID, InvoiceNumber) VALUES (24, '5'), (25, '6'), (26, '7'), (28, '8')" }).ToArray());
                 Main.Menu(f, "COMPAREMYOBCUSTOMERSTOEBSMAILADDRPART1");
+                Assert.StartsWith("The grid shows all the customer records in MYOB", ui.Seen[0]);
                 C1FlexGrid grd = Main.DataGrid(f);
                 Assert.Equal(7, grd.Rows.Count);
                 System.Func<int, Color> colour = id => grd.Rows[Enumerable.Range(1, 6).Single(r => grd[r, 1].ToString() == id.ToString())].StyleNew.BackColor;
@@ -169,7 +173,7 @@ namespace TelreZo.Tests
                 Assert.DoesNotContain(colour(21), new[] { Color.MistyRose, Color.Azure, Color.LemonChiffon });
                 Main.Button(f, "Edit", "Select All");
                 Main.Button(f, "Edit", "Process Selection");
-                Assert.Contains("Completed successfully", ui.Seen);
+                Assert.Contains("1 records failed to import (or were not required) for VALNOTEC", ui.Seen); // Nobody has no address
                 f.Close();
             }
             AssertCustomersImported(iSubiaco);

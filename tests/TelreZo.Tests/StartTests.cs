@@ -61,6 +61,34 @@ namespace TelreZo.Tests
         }
 
         [Fact]
+        public void MenuRowWithoutAFunctionAndAnEmptyMenuRunNothing()
+        {
+            const string sMenu = @"C:\JDOE\TelreZo\TelreZo.mnu";
+            Run.NewFolder();
+            File.AppendAllText(sMenu, "2;16;0;Notes;;FUNCTION\r\n");
+            Run.UseConfig();
+            using (Ui ui = new Ui())
+            {
+                frmrbnMain f = new frmrbnMain();
+                f.Show();
+                Main.Menu(f, "");
+                Assert.Equal(new[] { "Unknown command - " }, ui.Seen);
+                f.Close();
+            }
+
+            // The user cancels the dialog that asks for a missing menu file, then clicks the empty menu.
+            File.Delete(sMenu);
+            using (Ui ui = new Ui(Ui.Press("Cancel")))
+            {
+                frmrbnMain f = new frmrbnMain();
+                f.Show();
+                Run.Call(Main.MenuGrid(f), "OnClick", EventArgs.Empty);
+                Assert.Equal(new[] { "Error loading menu menu '" + sMenu + "'" }, ui.Seen);
+                f.Close();
+            }
+        }
+
+        [Fact]
         public void OtherCultureStopsWithItsMessage()
         {
             Run.NewFolder();

@@ -17,11 +17,8 @@ namespace TelreZo.Tests
         // Opens File -> Tools and does the given work on the dialog, then closes it.
         static Ui Tools(frmrbnMain f, Action<Form> work, params Action<Form>[] nested)
         {
-            Form dlg = null;
-            Ui ui = new Ui(new Action<Form>[] { d => { dlg = d; work(d); Ui.Press("Close")(d); } }.Concat(nested).ToArray());
+            Ui ui = new Ui(new Action<Form>[] { d => { work(d); Ui.Press("Close")(d); } }.Concat(nested).ToArray());
             using (ui) Main.Button(f, "File", "Tools");
-            // The program keeps no reference to its dialog; under Mono a finalized form can fail in GDI+.
-            dlg.Dispose();
             return ui;
         }
 
@@ -66,6 +63,29 @@ namespace TelreZo.Tests
 
             Assert.Equal(new[] { "Save any changes?" }, ui.Seen);
             Assert.Equal(sExpected, clsMisc.Instance.IniReadValue("TelreZo", "ConfigFile", ToolsCfg));
+        }
+
+        [Fact]
+        public void EditorKeepsTheHeaderOpensFilesFromASectionAndOffersEditsAfterASave()
+        {
+            frmrbnMain f = Main.Open();
+            Ui ui = Tools(f, Ui.Press("Edit Settings"), d =>
+            {
+                C1FlexGrid grd = Ui.All(d).OfType<C1FlexGrid>().Single();
+                Popup(grd, "Delete"); // no data row picked yet
+                grd.Row = 1;
+                Popup(grd, "Select File");
+                EditSetting("ConfigFile", @"C:\JDOE\TelreZo\Other.cfg", "Save")(d);
+                grd.Row = Enumerable.Range(1, grd.Rows.Count - 1).First(i => (string)grd[i, 1] == "ConfigFile");
+                Popup(grd, "Edit");
+                Ui.All(grd).OfType<TextBox>().Single().Text = @"C:\JDOE\TelreZo\Third.cfg";
+                grd.Row = 1; // a click on another row ends the edit
+                Popup(grd, "Cancel and Close");
+            }, Ui.Press("Cancel"), Ui.Press("Yes"));
+            f.Close();
+
+            Assert.Equal(new[] { "Save any changes?" }, ui.Seen);
+            Assert.Equal(@"C:\JDOE\TelreZo\Third.cfg", clsMisc.Instance.IniReadValue("TelreZo", "ConfigFile", ToolsCfg));
         }
 
         [Fact]
