@@ -504,12 +504,12 @@ namespace LordaRen
         {
 
             string p = string.Empty;
-            DialogResult dlgResult = Misc.Misc.Misc1.InputBox("Confirm Delete", "Type YES in uppercase letters to confirm deletion.", ref p);
+            DialogResult dlgResult = Misc.Misc.Dialogs.InputBox("Confirm Delete", "Type YES in uppercase letters to confirm deletion.", ref p);
             if (p == "YES")
             {
                 p = string.Empty;
 
-                dlgResult = Misc.Misc.Misc1.InputBox("Explain reason for action", "Brief explanation", ref p);
+                dlgResult = Misc.Misc.Dialogs.InputBox("Explain reason for action", "Brief explanation", ref p);
                 if (p.Trim().Length > 0)
                 {
                     tblActionLog tAction = new tblActionLog();
@@ -961,24 +961,24 @@ namespace LordaRen
                 using (System.IO.StreamReader sr = new System.IO.StreamReader(oFileInfo.FullName))
                 {
                     string sOldTableName = "";
-                    string sLinoValue = "";
-                    while ((sLinoValue = sr.ReadLine()) != null)
+                    string sLineValue = "";
+                    while ((sLineValue = sr.ReadLine()) != null)
                     {
                         string[] ssplit;
-                        if (sLinoValue.ToUpper().StartsWith("TABLENAME=") &&
-                            sLinoValue != sOldTableName)
+                        if (sLineValue.ToUpper().StartsWith("TABLENAME=") &&
+                            sLineValue != sOldTableName)
                         {
                             // Only the part before the first comma is kept, uppercased, so the
                             // match below ignores case.
-                            ssplit = sLinoValue.Trim().ToUpper().Split(',');
+                            ssplit = sLineValue.Trim().ToUpper().Split(',');
                             sOldTableName = ssplit[0];
                         }
                         if (sOldTableName == "TABLENAME=" + sTableWanted.Trim().ToUpper())
                         {
-                            if (!sLinoValue.ToUpper().StartsWith("TABLEEND") &&
-                                !sLinoValue.ToUpper().StartsWith("TABLENAME="))
+                            if (!sLineValue.ToUpper().StartsWith("TABLEEND") &&
+                                !sLineValue.ToUpper().StartsWith("TABLENAME="))
                             {
-                                ReturnString.Add(sLinoValue.Trim().Split(','));
+                                ReturnString.Add(sLineValue.Trim().Split(','));
                             }
                         }
 

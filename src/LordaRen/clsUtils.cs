@@ -130,7 +130,7 @@ namespace LordaRen
                                                     " SELECT [name] FROM sys.indexes  WHERE object_id = OBJECT_ID(N'" + Table.Name + "') AND [name] = '" + dstResult.Tables["IndexConstraints"].Rows[i][0].ToString() + "' ", "IndexConstraintsConfirm");
                                                 if (dstResultConfirm.Tables["IndexConstraintsConfirm"].Rows.Count > 0)
                                                 {
-                                                    bool found2 = false;
+                                                    bool isPrimaryKey = false;
                                                     // An index that backs a primary key cannot be
                                                     // removed with DROP INDEX. It has to go through
                                                     // ALTER TABLE ... DROP CONSTRAINT, so the PK case is
@@ -143,12 +143,12 @@ namespace LordaRen
                                                         {
                                                             if (dstResult2.Tables["PKConstraints"].Rows[k][0].ToString() == dstResult.Tables["IndexConstraints"].Rows[i][0].ToString())
                                                             {
-                                                                found2 = true;
+                                                                isPrimaryKey = true;
                                                             }
                                                         }
                                                     }
 
-                                                    if (found2)
+                                                    if (isPrimaryKey)
                                                     {
                                                         if (!mLstIndexesDropped.Contains(dstResult.Tables["IndexConstraints"].Rows[i][0].ToString()))
                                                         {

@@ -1492,11 +1492,11 @@ namespace TelreZo
 			using (LordaRen.clsLordaRen eb = new LordaRen.clsLordaRen(clsMisc.Instance.VALNOTEC3ConfigFile(), true)) {
 				_lblStatusBarText.Text = "Checking treatment - " + sTreatmentCodes;
 				Application.DoEvents();
-				string [] techNames = System.Text.RegularExpressions.Regex.Split(sTreatmentCodes.ToString().Trim(), ",");
-				for (int i = 0; i < techNames.Length; i++) {
-					iTreatmentID = AddTreatment(eb, techNames[i], sTreatmentDescription);
+				string [] treatmentCodes = System.Text.RegularExpressions.Regex.Split(sTreatmentCodes.ToString().Trim(), ",");
+				for (int i = 0; i < treatmentCodes.Length; i++) {
+					iTreatmentID = AddTreatment(eb, treatmentCodes[i], sTreatmentDescription);
 					if (iTreatmentID > 0) {
-						_lblStatusBarText.Text = "adding JobService - " + techNames[i].Trim();
+						_lblStatusBarText.Text = "adding JobService - " + treatmentCodes[i].Trim();
 						Application.DoEvents();
 						
 						string sWarrantyEnd = clsMisc.ConvertDateAsStringAUToDateAsStringUSA(DateTime.Parse(sJobDate).AddYears(1).ToString());
@@ -1511,7 +1511,7 @@ namespace TelreZo
 						eb.VALNOTECDataInsert(sql);
 						int iUniqueID = eb.VALNOTECUpdateBranchUniqueIDUsingMAXRecord("tblJobService");
 				   } else {
-						MessageBox.Show("OooPs! - no treatment ID For - " + techNames[i]);
+						MessageBox.Show("OooPs! - no treatment ID For - " + treatmentCodes[i]);
 					}
 				}			
 			}

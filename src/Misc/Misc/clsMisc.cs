@@ -21,7 +21,7 @@ using C1.C1Zip;
 
 namespace Misc.Misc
 {
-    public static class Misc1
+    public static class Dialogs
     {
         /// <summary>
         /// Display a Dialog for TextBox data input
