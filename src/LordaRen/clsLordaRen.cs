@@ -334,7 +334,7 @@ namespace LordaRen
                     {
                         // An unset DateTime is DateTime.MinValue (0001-01-01), so it is compared
                         // by its string form to catch dates that were never assigned.
-                        if (p.GetValue(LinqObj, null) == null || p.GetValue(LinqObj, null).ToString() == new DateTime(1, 1, 1, 0, 0, 0).ToString())
+                        if (p.GetValue(LinqObj, null) == null || p.GetValue(LinqObj, null).ToString() == DateTime.MinValue.ToString())
                         {
                             switch (p.PropertyType.ToString())
                             {
@@ -346,7 +346,7 @@ namespace LordaRen
                                 case "System.Int32":
                                 case "System.Int64":
                                 case "System.Int16":
-                                    p.SetValue(LinqObj, (Int32)0, null);
+                                    p.SetValue(LinqObj, 0, null);
                                     break;
 
                                 case "System.DateTime":

@@ -28,7 +28,7 @@ namespace LordaRen
             ServerConnection ConnectionInfo = new Microsoft.SqlServer.Management.Common.ServerConnection(sDataSource);
             Server Server = new Microsoft.SqlServer.Management.Smo.Server(ConnectionInfo);
             // Maximum int timeout, so long UPDATE and ALTER steps on large tables do not time out.
-            Server.ConnectionContext.StatementTimeout = 2147483647;
+            Server.ConnectionContext.StatementTimeout = int.MaxValue;
 
             Microsoft.SqlServer.Management.Smo.Login sa = Server.Logins["sa"];
 

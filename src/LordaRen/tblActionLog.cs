@@ -9,7 +9,7 @@ namespace LordaRen
 {
     /// <summary>
     /// Maps one row of dbo.tblActionLog. Every column is NOT NULL, so DateTime fields default to
-    /// DateTime.MinValue and strings to null until set; the four VarChar columns marked CanBeNull =
+    /// DateTime.MinValue and strings to null until set; the six VarChar columns marked CanBeNull =
     /// false must hold a value before SubmitChanges.
     /// </summary>
     [global::System.Data.Linq.Mapping.TableAttribute(Name = "dbo.tblActionLog")]

@@ -322,7 +322,7 @@ namespace TelreZo
 			}
 
 			string sCSVPathAndFilename = "C:\\PELRORIX\\TelreZo\\CompareVALNOTECContactsToMYOBCustomers" + 
-									  DateTime.Now.ToString("yyyyMMddHHmm").ToString() + ".csv";
+									  DateTime.Now.ToString("yyyyMMddHHmm") + ".csv";
 			_grdData.SaveGrid(sCSVPathAndFilename,
 					C1.Win.C1FlexGrid.FileFormatEnum.TextComma,
 					C1.Win.C1FlexGrid.FileFlags.IncludeFixedCells);
@@ -444,7 +444,7 @@ namespace TelreZo
 						if (dt.Rows.Count > 0) {
 							sql =	"UPDATE tblMailAddr " +
 									" SET fldlngMYOBCustomerTableID = " + dt.Rows[0][0] + ",  " +
-									" flddateMYOBSentToDate = '" + clsMisc.ConvertDateAsStringAUToDateAsStringUSA(DateTime.Now.ToString()).ToString() + "' " +
+									" flddateMYOBSentToDate = '" + clsMisc.ConvertDateAsStringAUToDateAsStringUSA(DateTime.Now.ToString()) + "' " +
 									" WHERE fldlngBranchUniqueID = " + StringConversionExtensions.ToLong(_grdData[iRow, 1]);
 							eb.VALNOTECDataUpdate(sql);
 						} else {
@@ -666,7 +666,7 @@ namespace TelreZo
 
 				clsMisc.ValidatePath("C:\\PELRORIX\\TelreZo");
 				_grdData.SaveGrid("C:\\PELRORIX\\TelreZo\\RawSalesData" +
-					DateTime.Now.ToString("yyyyMMddHHmm").ToString() + ".csv",
+					DateTime.Now.ToString("yyyyMMddHHmm") + ".csv",
 								  C1.Win.C1FlexGrid.FileFormatEnum.TextComma,
 								  C1.Win.C1FlexGrid.FileFlags.IncludeFixedCells);
 
@@ -847,7 +847,7 @@ namespace TelreZo
 
 				clsMisc.ValidatePath("C:\\PELRORIX\\TelreZo");
 				string sCSVPathAndFilename = "C:\\PELRORIX\\TelreZo\\CompareSalesJobsToMYOB" + 
-					DateTime.Now.ToString("yyyyMMddHHmm").ToString() + ".csv";
+					DateTime.Now.ToString("yyyyMMddHHmm") + ".csv";
 				_grdData.SaveGrid(sCSVPathAndFilename,
 					              C1.Win.C1FlexGrid.FileFormatEnum.TextComma,
  					              C1.Win.C1FlexGrid.FileFlags.IncludeFixedCells);
@@ -1034,7 +1034,7 @@ namespace TelreZo
 								if (dt.Rows.Count > 0) {
 									sql = "UPDATE tblJOB " +
 										" SET fldlngMYOBSalesTableID = " + dt.Rows[0][0] + ",  " +
-										" flddateMYOBSentToDate = '" + clsMisc.ConvertDateAsStringAUToDateAsStringUSA(DateTime.Now.ToString()).ToString() + "' " +
+										" flddateMYOBSentToDate = '" + clsMisc.ConvertDateAsStringAUToDateAsStringUSA(DateTime.Now.ToString()) + "' " +
 										" WHERE fldlngBranchUniqueID = " + StringConversionExtensions.ToLong(_grdData[iRow, 1]);
 									eb.VALNOTECDataInsert(sql);
 									sql = "UPDATE tblTransactions " +
@@ -1102,7 +1102,7 @@ namespace TelreZo
 				//Save it for later import
 				clsMisc.ValidatePath("C:\\PELRORIX\\TelreZo");
 				_grdData.SaveGrid("C:\\PELRORIX\\TelreZo\\RawTreatmentCodeData" +
-					DateTime.Now.ToString("yyyyMMddHHmm").ToString() + ".csv",
+					DateTime.Now.ToString("yyyyMMddHHmm") + ".csv",
 					C1.Win.C1FlexGrid.FileFormatEnum.TextComma,
 					C1.Win.C1FlexGrid.FileFlags.IncludeFixedCells);
 
@@ -1368,7 +1368,7 @@ namespace TelreZo
 			using (LordaRen.clsLordaRen eb = new LordaRen.clsLordaRen(clsMisc.Instance.VALNOTEC3ConfigFile(), true)) {
 				sEmployees = sEmployees.Replace(",", " "); //get rid of commas
 				while (sEmployees.IndexOf("  ") >= 0) { sEmployees = sEmployees.Replace("  ", " ");}
-				string [] techNames = System.Text.RegularExpressions.Regex.Split(sEmployees.ToString().Trim(), " ");
+				string [] techNames = System.Text.RegularExpressions.Regex.Split(sEmployees.Trim(), " ");
 				iEmployeeID = 0;
 				if (techNames.Length <= 0 || techNames[0].Trim().Length <= 0) {
 					DataTable dt = eb.VALNOTECDataSelect("SELECT fldlngBranchUniqueID FROM tblEmployee WHERE fldtxtFirstName = 'UNKNOWN'");
@@ -1400,7 +1400,7 @@ namespace TelreZo
 				string sAddTime = string.Format("{0:HH:mm}", dtStartTime);
 				string sAddTime1 = string.Format("{0:HH:mm}", dtStartTime.AddMinutes(iJobStartMinute));
 				string sNotes = 
-					"Imported from MYOB on " + DateTime.Now.ToString("dd/MM/yyyy HH:mm").ToString() + 
+					"Imported from MYOB on " + DateTime.Now.ToString("dd/MM/yyyy HH:mm") + 
 					", Tech names - " + sEmployees +
 					", MYOB Sales person - " + sSalesPerson;
                 
@@ -1492,7 +1492,7 @@ namespace TelreZo
 			using (LordaRen.clsLordaRen eb = new LordaRen.clsLordaRen(clsMisc.Instance.VALNOTEC3ConfigFile(), true)) {
 				_lblStatusBarText.Text = "Checking treatment - " + sTreatmentCodes;
 				Application.DoEvents();
-				string [] treatmentCodes = System.Text.RegularExpressions.Regex.Split(sTreatmentCodes.ToString().Trim(), ",");
+				string [] treatmentCodes = System.Text.RegularExpressions.Regex.Split(sTreatmentCodes.Trim(), ",");
 				for (int i = 0; i < treatmentCodes.Length; i++) {
 					iTreatmentID = AddTreatment(eb, treatmentCodes[i], sTreatmentDescription);
 					if (iTreatmentID > 0) {
@@ -1864,7 +1864,7 @@ namespace TelreZo
 						//Reject
 						clsMisc.ValidatePath("C:\\PELRORIX\\TelreZo");
 						clsMisc.WriteStringToFile("C:\\PELRORIX\\TelreZo\\ExportToEBStblCustomerRejects" + 
-							DateTime.Now.ToString("yyyyMMddHHmm").ToString() + ".txt",
+							DateTime.Now.ToString("yyyyMMddHHmm") + ".txt",
 							"ProcessDataInGridToVALNOTEC: Rejected MYOB ID (Not Enough Data) - " + _grdData[iRow, 0].ToString() + "\r\n", true, true);
 						continue;
 					}
@@ -2250,7 +2250,7 @@ namespace TelreZo
 
 			clsMisc.ValidatePath("C:\\PELRORIX\\TelreZo");
 			_grdData.SaveGrid("C:\\PELRORIX\\TelreZo\\SalesDataAfterGridProcessWithCodesBeforeSelmenex" + 
-				DateTime.Now.ToString("yyyyMMddHHmm").ToString() + ".csv",
+				DateTime.Now.ToString("yyyyMMddHHmm") + ".csv",
 					C1.Win.C1FlexGrid.FileFormatEnum.TextComma,
 					C1.Win.C1FlexGrid.FileFlags.IncludeFixedCells);
 			return 0;
@@ -2277,10 +2277,7 @@ namespace TelreZo
 				" PARK", " LANE", " GROVE", " CIRCUIT", " ROW", " RISE", " CRESCENT", " POINT",
 				" WAY", " CLOSE"};
 			int maxPos = -1;
-			List<string> collection;
-			
-			collection = null;
-			collection = streetTypes.FindAll(streetType => upperCaseAddress.Contains(streetType));
+			List<string> collection = streetTypes.FindAll(streetType => upperCaseAddress.Contains(streetType));
 
 			foreach (string str in collection)
 			{

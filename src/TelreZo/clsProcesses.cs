@@ -116,7 +116,7 @@ namespace TelreZo
                         }
                         finally
                         {
-                            if (f1 != null) ((IDisposable)f1).Dispose();
+                            if (f1 != null) f1.Dispose();
                         }
                         _ribbonMain.Tabs["ribbonTabFile"].Enabled = true;
                         _ribbonMain.Tabs["ribbonTabAuto"].Enabled = true;
@@ -142,7 +142,7 @@ namespace TelreZo
                             }
                             finally
                             {
-                                if (f1edit != null) ((IDisposable)f1edit).Dispose();
+                                if (f1edit != null) f1edit.Dispose();
                             }
                             _lblStatusBarText.ForeColorOuter = Color.FromName("transparent");
                             _lblStatusBarText.Text = "";
@@ -165,7 +165,7 @@ namespace TelreZo
                         }
                         finally
                         {
-                            if (f1del != null) ((IDisposable)f1del).Dispose();
+                            if (f1del != null) f1del.Dispose();
                         }
                         _ribbonMain.Tabs["ribbonTabFile"].Enabled = true;
                         _ribbonMain.Tabs["ribbonTabAuto"].Enabled = true;

@@ -59,19 +59,19 @@ namespace TelreZo
             {
                 // Section headers are kept trimmed with their brackets, so Save can recognise them
                 // again by the leading "[".
-                if (sItems[i].ToString().Trim().Left(1) == "[")
+                if (sItems[i].Trim().Left(1) == "[")
                 {
                     grdSettings.Rows.Count++;
                     grdSettings.Row = grdSettings.Rows.Count - 1;
-                    grdSettings[grdSettings.Row, 0] = sItems[i].ToString().Trim();
+                    grdSettings[grdSettings.Row, 0] = sItems[i].Trim();
                     grdSettings.Rows[grdSettings.Row].IsNode = true;
                     grdSettings.Rows[grdSettings.Row].Node.Level = 0;
                 }
-                else if (sItems[i].ToString().TrimStart().Left(1) == "'")
+                else if (sItems[i].TrimStart().Left(1) == "'")
                 {
                     ShowItemAndData(sItems[i], Color.DarkSalmon);
                 }
-                else if (sItems[i].ToString().Trim().Length > 0)
+                else if (sItems[i].Trim().Length > 0)
                 {
                     // Only lines whose "=" comes after at least one character become rows; a line
                     // starting with "=" or with no "=" is dropped and will be missing after a
